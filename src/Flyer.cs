@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class Flyer : MonoBehaviour {
+
+	private float _speed ;
+
+	private tk2dSprite _cloud ;
+	private int direction = -1;
+	
+	void Awake()
+	{
+		_cloud = GetComponent<tk2dSprite>();
+	}
+	
+	void OnEnable()
+	{
+		int flyID = Random.Range(1,4) ;
+		_cloud.SetSprite("main_fly_" + flyID.ToString()) ;
+		float sacle = Random.Range(0.5f,1.0f);
+		_speed = Random.Range(1,3.0f);	
+		transform.localScale *= sacle ;
+		
+	}
+
+	// Update is called once per frame
+	void Update () {
+	
+		transform.Translate(_speed*Time.deltaTime * direction , 0 , 0);
+		
+		if (transform.localPosition.x < -6 || transform.localPosition.x > 6)
+		{
+			direction *= -1 ;
+			Vector3 flySacle = transform.localScale;
+			flySacle.x *= -1 ;
+			
+			transform.localScale = flySacle ;
+		}
+	}
+}
