@@ -152,6 +152,7 @@ public class TitleMng : MonoBehaviour {
 
 	void Btn_WorldRanK_Click()
 	{
+		SSWPlatform.ShowRank();
 	}
 
 }
