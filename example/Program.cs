@@ -39,7 +39,7 @@ public static class Program
 		return go;
 	}
 
-	static void Build()
+	public static void Build()
 	{
 		Engine.Begin();
 		Application.dataPath = typeof(Program).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "dataPath").Value;
