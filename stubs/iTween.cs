@@ -9,7 +9,7 @@ public class iTween : MonoBehaviour
 	public enum EaseType { linear, easeInOutBack, easeInOutCirc, easeInOutBounce }
 
 	// The camera fade's alpha, from 0 (clear) to 1.
-	public static float cameraFade;
+	static float cameraFade;
 	static GameObject fadeObject;
 
 	string kind;

@@ -47,7 +47,8 @@ namespace UnityEngine
 	{
 		static System.Random random = new System.Random();
 		public static int Range(int min, int max) { return random.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
+		// The float form includes the top.
+		public static float Range(float min, float max) { return min + (max - min) * random.Next(0, (1 << 24) + 1) / (float)(1 << 24); }
 	}
 
 	public static class Time
