@@ -207,7 +207,7 @@ public class GameTests
 		Assert.Equal(x + 0.5f, Note().transform.position.x, 3);
 		Assert.Contains("screen: gameStart", Run("click btn_pause", "click btn_BackToMenu", "wait 1.1", "show"));
 		Assert.Contains("titleMusic", Run("show"));
-		Assert.Same(Find("gameMain"), null);
+		Assert.Null(Find("gameMain"));
 	}
 
 	[Fact]
