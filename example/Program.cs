@@ -137,9 +137,10 @@ public static class Program
 		switch (w.Length == 0 ? "" : w[0])
 		{
 			case "click":
-				GameObject button = GameObject.Find(w[1]);
-				if (button == null || button.GetComponent<tk2dUIItem>() == null) Console.WriteLine("no active button " + w[1]);
-				else button.GetComponent<tk2dUIItem>().Click();
+				GameObject found = GameObject.Find(w[1]);
+				tk2dUIItem button = found == null ? null : found.GetComponent<tk2dUIItem>();
+				if (button == null) Console.WriteLine("no active button " + w[1]);
+				else button.Click();
 				Engine.Frame();
 				break;
 			case "press":

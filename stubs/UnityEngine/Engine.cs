@@ -153,9 +153,9 @@ namespace UnityEngine
 				Vector3 next = body.transform.position + new Vector3(body.velocity.x, body.velocity.y, 0) * Time.deltaTime;
 				BoxCollider2D box = body.GetComponent<BoxCollider2D>();
 				bool blocked = false;
-				foreach (BoxCollider2D other in colliders)
+				foreach (BoxCollider2D other in body.isKinematic || box == null ? new BoxCollider2D[0] : colliders)
 				{
-					if (body.isKinematic || box == null || other.gameObject == body.gameObject || !Overlap(box, next, other)) continue;
+					if (other.gameObject == body.gameObject || !Overlap(box, next, other)) continue;
 					bool first = contacts.Add((box, other));
 					bool trigger = box.isTrigger || other.isTrigger;
 					blocked |= !trigger;
