@@ -23,6 +23,7 @@ namespace UnityEngine
 			objects.Clear();
 			pending.Clear();
 			contacts.Clear();
+			Input.Release();
 			Input.Clear();
 			loading = true;
 		}
