@@ -133,10 +133,10 @@ public class GameTests
 		StartRound("btn_Start1");
 		Run("wait 1.2");
 		float x = Note().transform.position.x;
-		Run("press 320 480", "move 704 480");
+		Run("press 320 480", "move 800 480");
 		Assert.Equal(x, Note().transform.position.x, 3);
 		Run("move 608 480");
-		Assert.Equal(x - 1, Note().transform.position.x, 3);
+		Assert.Equal(x - 2, Note().transform.position.x, 3);
 	}
 
 	[Fact]
