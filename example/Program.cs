@@ -140,7 +140,17 @@ public static class Program
 				GameObject found = GameObject.Find(w[1]);
 				tk2dUIItem button = found == null ? null : found.GetComponent<tk2dUIItem>();
 				if (button == null) Console.WriteLine("no active button " + w[1]);
-				else button.Click();
+				else
+				{
+					// A tap: the finger presses on the button for a frame, and OnClick comes with its release.
+					Vector3 at = button.transform.position - Camera.main.transform.position;
+					Input.Press(Camera.screenWidth / 2 + at.x * Camera.pixelsPerUnit, Camera.screenHeight / 2 + at.y * Camera.pixelsPerUnit);
+					button.IsPressed = true;
+					Engine.Frame();
+					Input.Release();
+					button.IsPressed = false;
+					button.Click();
+				}
 				Engine.Frame();
 				break;
 			case "press":

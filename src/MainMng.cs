@@ -50,6 +50,8 @@ public class MainMng : MonoBehaviour {
     Vector3 markOriginalCurrentMatPosition;
 
     bool canDrag=false;
+    // Set by a press that Update reads in play, so the release of the Back to game tap drops nothing.
+    bool isPressInGame=false;
 
     public tk2dUIItem btn_pause;
     public GameObject pauseObject;
@@ -159,6 +161,7 @@ public class MainMng : MonoBehaviour {
                     // time.
                     mouseSPx = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
                     markOriginalCurrentMatPosition = currentMat.transform.position;
+                    isPressInGame = true;
 
                     tip1.SetActive(false);
                     tip2.SetActive(false);
@@ -178,7 +181,7 @@ public class MainMng : MonoBehaviour {
                     }
 
                     // Release hands the note to physics and records it as the latest dropped note.
-                    if (Input.GetMouseButtonUp(0))
+                    if (Input.GetMouseButtonUp(0) && isPressInGame)
                     {
                         MoneyDrop();
                         MarkMoney(currentMat);
@@ -222,7 +225,8 @@ public class MainMng : MonoBehaviour {
                     }
                 }
 
-                if (canDrag && Input.GetMouseButtonDown(0))
+                // A press on the pause button is not a drop tap.
+                if (canDrag && Input.GetMouseButtonDown(0) && !btn_pause.IsPressed)
                 {
                     MoneyDrop();
                     // Zeroing the velocity makes the note fall straight down under gravity.
@@ -482,7 +486,7 @@ public class MainMng : MonoBehaviour {
             if (currentMat != null)
             {
                 // x < 2 means the note has left its x=6 spawn point. BackToGame uses the same test
-                // to unfreeze it.
+                // to unfreeze it, once the note has been dropped.
                 if (currentMat.transform.position.x < 2)
                 {
                     currentMat.rigidbody2D.isKinematic = true;
@@ -512,10 +516,11 @@ public class MainMng : MonoBehaviour {
         print("BackToGame");
         SoundMng.Instance.Play(SoundMng.soundName.button);
         pauseObject.SetActive(false);
+        isPressInGame = false;
 
         if (currentMat != null)
         {
-            if (currentMat.transform.position.x < 2)
+            if (currentMat.transform.position.x < 2 && currentMat == markMoney)
             {
                 currentMat.rigidbody2D.isKinematic = false;
             }

@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit: sprites, text meshes and UI buttons, with only the members that the
-// scripts call; the start raises a button's OnClick through Click.
+// scripts call; the start's click holds IsPressed through the press and raises OnClick through Click.
 using UnityEngine;
 
 public class tk2dSprite : MonoBehaviour
@@ -18,6 +18,7 @@ public class tk2dTextMesh : MonoBehaviour
 public class tk2dUIItem : MonoBehaviour
 {
 	public event System.Action OnClick;
+	public bool IsPressed { get; set; }
 
 	public void Click()
 	{

@@ -205,9 +205,14 @@ public class GameTests
 		Run("click btn_BackToGame", "press 320 480", "move 368 480");
 		Assert.Null(Find("pauseObject"));
 		Assert.Equal(x + 0.5f, Note().transform.position.x, 3);
+		Assert.True(Note().rigidbody2D.isKinematic);
 		Assert.Contains("screen: gameStart", Run("click btn_pause", "click btn_BackToMenu", "wait 1.1", "show"));
 		Assert.Contains("titleMusic", Run("show"));
 		Assert.Null(Find("gameMain"));
+		// In mode 2 the tap on the pause button does not drop the sliding note.
+		StartRound("btn_Start2");
+		Run("wait 1.2", "click btn_pause");
+		Assert.Equal(-4, Note().rigidbody2D.velocity.x);
 	}
 
 	[Fact]
