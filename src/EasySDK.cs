@@ -227,10 +227,12 @@ public class SDKUtil
 		{
 			//保存图片到本地
 			string imgPath =Application.dataPath + "/Plugins/Android/res/drawable-ldpi/shareimg.jpg";
-			BinaryWriter bw=new BinaryWriter(new FileStream(imgPath,FileMode.Create));
-			bw.Write(shareimg.EncodeToPNG());
-			bw.Flush();
-			bw.Close();
+			using(BinaryWriter bw=new BinaryWriter(new FileStream(imgPath,FileMode.Create)))
+			{
+				bw.Write(shareimg.EncodeToPNG());
+				bw.Flush();
+				bw.Close();
+			}
 		
 			Debug.Log("commit succuss");
 		}

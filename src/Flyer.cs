@@ -27,7 +27,8 @@ public class Flyer : MonoBehaviour {
 	
 		transform.Translate(_speed*Time.deltaTime * direction , 0 , 0);
 		
-		if (transform.localPosition.x < -6 || transform.localPosition.x > 6)
+		// Turns only while heading outward, so a flyer still past the edge is not turned back again.
+		if (transform.localPosition.x < -6 && direction < 0 || transform.localPosition.x > 6 && direction > 0)
 		{
 			direction *= -1 ;
 			Vector3 flySacle = transform.localScale;

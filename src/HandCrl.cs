@@ -12,7 +12,8 @@ public class HandCrl : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		transform.Translate(-volecityHand*Time.deltaTime , 0 , 0) ;
-		if (transform.position.x < -1 || transform.position.x > 1)
+		// The hand moves against volecityHand, and turns only while heading outward.
+		if (transform.position.x < -1 && volecityHand > 0 || transform.position.x > 1 && volecityHand < 0)
 		{
 			volecityHand *= -1;
 		}
