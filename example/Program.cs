@@ -143,8 +143,8 @@ public static class Program
 				else
 				{
 					// A tap: the finger presses on the button for a frame, and OnClick comes with its release.
-					Vector3 at = button.transform.position - Camera.main.transform.position;
-					Input.Press(Camera.screenWidth / 2 + at.x * Camera.pixelsPerUnit, Camera.screenHeight / 2 + at.y * Camera.pixelsPerUnit);
+					Vector3 at = Camera.main.WorldToScreenPoint(button.transform.position);
+					Input.Press(at.x, at.y);
 					button.IsPressed = true;
 					Engine.Frame();
 					Input.Release();

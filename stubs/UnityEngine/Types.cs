@@ -208,6 +208,12 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3(c.x + (p.x - screenWidth / 2) / pixelsPerUnit, c.y + (p.y - screenHeight / 2) / pixelsPerUnit, c.z + p.z);
 		}
+
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(screenWidth / 2 + (p.x - c.x) * pixelsPerUnit, screenHeight / 2 + (p.y - c.y) * pixelsPerUnit, p.z - c.z);
+		}
 	}
 
 	public class Texture2D : Object
