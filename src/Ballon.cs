@@ -14,8 +14,8 @@ public class Ballon : MonoBehaviour {
 	
 	void OnEnable()
 	{
-		float rndSacleY = Random.Range(2.0f,4.0f);
-		balloon.scale = rndSacleY * balloon.scale;
+		float rndScaleY = Random.Range(2.0f,4.0f);
+		balloon.scale = rndScaleY * balloon.scale;
 		speedY = Random.Range(2.0f,4.0f) ;
 	}
 	

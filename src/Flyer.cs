@@ -4,21 +4,21 @@ public class Flyer : MonoBehaviour {
 
 	private float _speed ;
 
-	private tk2dSprite _cloud ;
+	private tk2dSprite _flyer ;
 	private int direction = -1;
 	
 	void Awake()
 	{
-		_cloud = GetComponent<tk2dSprite>();
+		_flyer = GetComponent<tk2dSprite>();
 	}
 	
 	void OnEnable()
 	{
 		int flyID = Random.Range(1,4) ;
-		_cloud.SetSprite("main_fly_" + flyID.ToString()) ;
-		float sacle = Random.Range(0.5f,1.0f);
+		_flyer.SetSprite("main_fly_" + flyID.ToString()) ;
+		float scale = Random.Range(0.5f,1.0f);
 		_speed = Random.Range(1,3.0f);	
-		transform.localScale *= sacle ;
+		transform.localScale *= scale ;
 		
 	}
 
@@ -31,10 +31,10 @@ public class Flyer : MonoBehaviour {
 		if (transform.localPosition.x < -6 && direction < 0 || transform.localPosition.x > 6 && direction > 0)
 		{
 			direction *= -1 ;
-			Vector3 flySacle = transform.localScale;
-			flySacle.x *= -1 ;
+			Vector3 flyScale = transform.localScale;
+			flyScale.x *= -1 ;
 			
-			transform.localScale = flySacle ;
+			transform.localScale = flyScale ;
 		}
 	}
 }
