@@ -13,7 +13,7 @@ public class EndMng : MonoBehaviour {
 	public tk2dTextMesh rank3 ;
 	public GameObject newRecordIcon ;
 	
-	int rk_Fist ;
+	int rk_First ;
 	int rk_Second ;
 	int rk_Third ;
 	bool isnewRecord = false ;
@@ -48,20 +48,20 @@ public class EndMng : MonoBehaviour {
 	{
 		int score = GlobelDate.scoreInGame ;
 		
-		rk_Fist = PlayerPrefs.GetInt("13800_rank1") ;
+		rk_First = PlayerPrefs.GetInt("13800_rank1") ;
 		rk_Second = PlayerPrefs.GetInt("13800_rank2") ;
 		rk_Third = PlayerPrefs.GetInt("13800_rank3") ;
 		
-		if(score > rk_Fist)
+		if(score > rk_First)
 		{
 			isnewRecord = true ;
 			
 			rk_Third = rk_Second ;
-			rk_Second = rk_Fist ;
-			rk_Fist = score ;
+			rk_Second = rk_First ;
+			rk_First = score ;
 			
 		}
-		else if(score > rk_Second && score < rk_Fist)
+		else if(score > rk_Second && score < rk_First)
 		{
 			rk_Third = rk_Second ;
 			rk_Second = score ;	
@@ -71,7 +71,7 @@ public class EndMng : MonoBehaviour {
 			rk_Third = score;	
 		}
 		
-		PlayerPrefs.SetInt("13800_rank1",rk_Fist) ; 
+		PlayerPrefs.SetInt("13800_rank1",rk_First) ; 
 		PlayerPrefs.SetInt("13800_rank2",rk_Second) ;
 		PlayerPrefs.SetInt("13800_rank3",rk_Third) ;
 	}
@@ -96,7 +96,7 @@ public class EndMng : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		rank1.text = rk_Fist.ToString();
+		rank1.text = rk_First.ToString();
 		rank2.text = rk_Second.ToString();
 		rank3.text = rk_Third.ToString();
 	}

@@ -62,7 +62,7 @@ public class MainMng : MonoBehaviour {
     public tk2dTextMesh textmeshFlyScore;
     public tk2dTextMesh textmeshScore;
 
-    private float curretMatSpeed = 4;
+    private float currentMatSpeed = 4;
 
     public tk2dSprite backGroudSky;
 
@@ -144,7 +144,7 @@ public class MainMng : MonoBehaviour {
     {
         mainMoneyMaker.renderer.sortingOrder = 10;
         
-        curretMatSpeed = 4;
+        currentMatSpeed = 4;
     }
 
     void Update()
@@ -176,8 +176,8 @@ public class MainMng : MonoBehaviour {
 
                         // Horizontal finger offset since the press. Pressing at x=0.5 and moving
                         // to 1.2 shifts the note 0.7 to the right.
-                        float tt = mouseNPx - mouseSPx;
-                        currentMat.transform.localPosition = markOriginalCurrentMatPosition + new Vector3(tt, 0, 0);
+                        float offsetX = mouseNPx - mouseSPx;
+                        currentMat.transform.localPosition = markOriginalCurrentMatPosition + new Vector3(offsetX, 0, 0);
                     }
 
                     // Release hands the note to physics and records it as the latest dropped note.
@@ -298,9 +298,9 @@ public class MainMng : MonoBehaviour {
         else if (GlobelDate.gameModelid == 2)
         {
             // Speed rises 0.05 per drop. At count 20 it is 5.
-            curretMatSpeed = 4f + count / 20f;
+            currentMatSpeed = 4f + count / 20f;
             yield return new WaitForSeconds(0.5f);
-            currentMat.rigidbody2D.velocity = new Vector2(-1.0f * curretMatSpeed, 0);
+            currentMat.rigidbody2D.velocity = new Vector2(-1.0f * currentMatSpeed, 0);
             canDrag = true;
         }
 
@@ -467,7 +467,7 @@ public class MainMng : MonoBehaviour {
         Destroy(myRecycleGameObject);
         // The flag resets let the next round start neither over nor paused.
         count = 0;
-        curretMatSpeed = 4;
+        currentMatSpeed = 4;
         GlobelDate.isGameOver = false;
         GlobelDate.isPause = false;
     }

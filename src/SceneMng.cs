@@ -28,7 +28,7 @@ public class SceneMng : MonoBehaviour {
     }
     public void TitleToMain()
     {
-        StartCoroutine(ChangView(gameStart,gameMain));
+        StartCoroutine(ChangeView(gameStart,gameMain));
 
         SoundMng.Instance.Stop(SoundMng.soundName.titleMusic);
         SoundMng.Instance.Play(SoundMng.soundName.mainMusic);
@@ -36,7 +36,7 @@ public class SceneMng : MonoBehaviour {
 
     public void MainToEnd()
     {
-        StartCoroutine(ChangView(gameMain,gameEnd));
+        StartCoroutine(ChangeView(gameMain,gameEnd));
 
         SoundMng.Instance.Stop(SoundMng.soundName.mainMusic);
         SoundMng.Instance.Play(SoundMng.soundName.EndMusic);
@@ -44,7 +44,7 @@ public class SceneMng : MonoBehaviour {
 
     public void EndToMain()
     {
-        StartCoroutine(ChangView(gameEnd, gameMain));
+        StartCoroutine(ChangeView(gameEnd, gameMain));
 
         //音效停止或播放
         SoundMng.Instance.Stop(SoundMng.soundName.EndMusic);
@@ -53,7 +53,7 @@ public class SceneMng : MonoBehaviour {
 
     public void EndToTitle()
     {
-        StartCoroutine(ChangView(gameEnd, gameStart));
+        StartCoroutine(ChangeView(gameEnd, gameStart));
 
         SoundMng.Instance.Stop(SoundMng.soundName.EndMusic);
         SoundMng.Instance.Play(SoundMng.soundName.titleMusic);
@@ -62,7 +62,7 @@ public class SceneMng : MonoBehaviour {
 
     public void MainToTitle()
     {
-        StartCoroutine(ChangView(gameMain,gameStart));
+        StartCoroutine(ChangeView(gameMain,gameStart));
 
 
         SoundMng.Instance.Stop(SoundMng.soundName.mainMusic);
@@ -70,10 +70,10 @@ public class SceneMng : MonoBehaviour {
     }
 
     /// <summary>
-    /// Swaps GBO1 for GBO2 at the darkest point of the fade. Enabling and disabling gameMain runs
+    /// Swaps fromView for toView at the darkest point of the fade. Enabling and disabling gameMain runs
     /// MainMng's round setup and cleanup.
     /// </summary>
-    IEnumerator ChangView(GameObject GBO1, GameObject GBO2)
+    IEnumerator ChangeView(GameObject fromView, GameObject toView)
     {
         MyCameraFad.Instance.MyCameraChange();
 
@@ -81,8 +81,8 @@ public class SceneMng : MonoBehaviour {
         // MainMng moves the camera up during play, so it is reset here before the next screen
         // shows.
         Camera.main.transform.position = new Vector3(0,0,-10);
-        GBO1.SetActive(false);
-        GBO2.SetActive(true);
+        fromView.SetActive(false);
+        toView.SetActive(true);
     }
 
     public void Share()
