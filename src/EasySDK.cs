@@ -219,9 +219,9 @@ public class SDKUtil
     
     public static void AndriodConfig(Texture2D shareimg,string umengAppKey, string weixinAppId, string weixinAppSecret, string qqAppId, string qqAppSecret,string orientationStr)
     {
-        string andriodManifestPath = Application.dataPath + "/Plugins/Android/AndroidManifest.xml";
-        string mainifestStr = readAndriodFile (andriodManifestPath, umengAppKey, weixinAppId, weixinAppSecret, qqAppId, qqAppSecret,orientationStr);
-		saveFile (andriodManifestPath, mainifestStr);
+        string androidManifestPath = Application.dataPath + "/Plugins/Android/AndroidManifest.xml";
+        string manifestStr = readAndriodFile (androidManifestPath, umengAppKey, weixinAppId, weixinAppSecret, qqAppId, qqAppSecret,orientationStr);
+		saveFile (androidManifestPath, manifestStr);
         
 		if(shareimg != null)
 		{

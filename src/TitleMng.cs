@@ -39,7 +39,7 @@ public class TitleMng : MonoBehaviour {
 		btn_Start.OnClick += Btn_Start_Click;
 		btn_Start1.OnClick += Btn_Start_Click1;
 		btn_Start2.OnClick += Btn_Start_Click2;
-		btn_WorldRank.OnClick += Btn_WorldRanK_Click;
+		btn_WorldRank.OnClick += Btn_WorldRank_Click;
 
 		// Started by name so it can be stopped by name with StopCoroutine.
 		StartCoroutine("EnterGameAnimate");  
@@ -52,7 +52,7 @@ public class TitleMng : MonoBehaviour {
 		btn_Start.OnClick -= Btn_Start_Click;
 		btn_Start1.OnClick -= Btn_Start_Click1;
 		btn_Start2.OnClick -= Btn_Start_Click2;
-		btn_WorldRank.OnClick -= Btn_WorldRanK_Click;
+		btn_WorldRank.OnClick -= Btn_WorldRank_Click;
 
 
 		// Puts the button group back at its start position, so the next OnEnable begins from the
@@ -150,7 +150,7 @@ public class TitleMng : MonoBehaviour {
 	}
 
 
-	void Btn_WorldRanK_Click()
+	void Btn_WorldRank_Click()
 	{
 		SSWPlatform.ShowRank();
 	}
